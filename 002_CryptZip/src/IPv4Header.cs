@@ -134,8 +134,8 @@ namespace CryptZip
             // Get the whole checksum 
             t_Buffer = BitConverter.GetBytes(CalculateCheckSum(buffer));
             // checksum takes 2 bytes
-            buffer[10] = t_Buffer[1];
-            buffer[11] = t_Buffer[0];
+            buffer[10] = t_Buffer[0];
+            buffer[11] = t_Buffer[1];
 
             // Return a header with allocated space of header buffer only
             return buffer;
@@ -712,8 +712,8 @@ namespace CryptZip
             byte[] _temp = BitConverter.GetBytes(_value);
 
             // Set the header
-            p_RawHeader[10] = _temp[1];
-            p_RawHeader[11] = _temp[0];
+            p_RawHeader[10] = _temp[0];
+            p_RawHeader[11] = _temp[1];
 
             return _value;
         }

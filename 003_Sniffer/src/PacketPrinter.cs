@@ -10,7 +10,10 @@ namespace Sniffer
         static void Main(string[] args)
         {
             CryptZip.Sniffing.Sniffer Sniff = new CryptZip.Sniffing.Sniffer(65536);
-            Sniff.CreateAndBindSocketToLocal();
+            if (args.Length > 0)
+                Sniff.CreateAndBindSocket(args[0]);
+            else
+                Sniff.CreateAndBindSocketToLocal();
             Sniff.SetSocketOption(true);
             // The handler is attached before sniffing starts, so packets arriving from the first
             // capture onward reach it.
