@@ -10,9 +10,7 @@ using System.Windows.Forms;
 using System.Runtime.InteropServices;
 using System.Security.Cryptography;
 
-using Crownwood.Magic.Win32;
 using Crownwood.Magic.Common;
-using Crownwood.Magic.Docking;
 using Crownwood.Magic.Menus;
 using Crownwood.Magic.Controls;
 using Crownwood.Magic.Collections;
@@ -753,7 +751,7 @@ namespace Chat2
 				if(User.Contains((Packet.PacketHeader.SourceAddress)))
 				{
 					if(User.GetConnectionState(Packet.PacketHeader.SourceAddress)==CryptZip.ManageConnection.EstablishConnection.EstablishConnectionState.ConnectionEstablished.ToString() ||
-						User.GetConnectionState(Packet.PacketHeader.SourceAddress)==CryptZip.ManageConnection.ReceiveConnection.ReceiveConnectionState.ConnectionEstablished.ToString())
+						User.GetConnectionState(Packet.PacketHeader.SourceAddress)==CryptZip.ManageConnection.ReceiveConnection.ReceiveConnectionState.ConnectionReceived.ToString())
 					{
 						//++++++++++++ Save Secure Data and Decrypt +++++++++++++++++++++++++
 						byte[] SecureData=Packet.PacketNetData;
@@ -796,7 +794,7 @@ namespace Chat2
 				if(User.Contains(Packet.PacketHeader.SourceAddress))
 				{
 					if(User.GetConnectionState(Packet.PacketHeader.SourceAddress)==CryptZip.ManageConnection.EstablishConnection.EstablishConnectionState.ConnectionEstablished.ToString() ||
-						User.GetConnectionState(Packet.PacketHeader.SourceAddress)==CryptZip.ManageConnection.ReceiveConnection.ReceiveConnectionState.ConnectionEstablished.ToString())
+						User.GetConnectionState(Packet.PacketHeader.SourceAddress)==CryptZip.ManageConnection.ReceiveConnection.ReceiveConnectionState.ConnectionReceived.ToString())
 					{
 						DestinationSecretKey=User.GetTerminalSecretKey(Packet.PacketHeader.SourceAddress);
 
@@ -824,7 +822,7 @@ namespace Chat2
 		{
 			User.ReceiveConnectionObject.EncryptedSecretKey=new byte[Packet.PacketNetData.Length];
 			System.Array.Copy(Packet.PacketNetData,0,User.ReceiveConnectionObject.EncryptedSecretKey,0,Packet.PacketNetData.Length);
-			User.ReceiveConnectionObject.State=CryptZip.ManageConnection.ReceiveConnection.ReceiveConnectionState.GotEncryptedSecretKey;
+			User.ReceiveConnectionObject.State=CryptZip.ManageConnection.ReceiveConnection.ReceiveConnectionState.SecretKeyArrived;
 		}
 
 		//---------------------------------------------------------//
@@ -882,8 +880,8 @@ namespace Chat2
 		//-----------------------------------------------------------------//
 		private void GotPubKeyACK(ARTProtocol Packet)
 		{
-			User.SetConnectionState(Packet.PacketHeader.SourceAddress,CryptZip.ManageConnection.EstablishConnection.EstablishConnectionState.GotPublicKey);
-			User.EstablishConnectionObject.State=CryptZip.ManageConnection.EstablishConnection.EstablishConnectionState.GotPublicKey;
+			User.SetConnectionState(Packet.PacketHeader.SourceAddress,CryptZip.ManageConnection.EstablishConnection.EstablishConnectionState.PubKeyArrived);
+			User.EstablishConnectionObject.State=CryptZip.ManageConnection.EstablishConnection.EstablishConnectionState.PubKeyArrived;
 			User.EstablishConnectionObject.PubKeyXMLString=Encoding.UTF8.GetString(Packet.PacketNetData);
 		}
 
@@ -892,8 +890,8 @@ namespace Chat2
 		//-----------------------------------------------------------------//
 		private void GotSecretKeyACK(ARTProtocol Packet)
 		{
-			User.SetConnectionState(Packet.PacketHeader.SourceAddress,CryptZip.ManageConnection.EstablishConnection.EstablishConnectionState.ExchangingSecretKey);
-			User.EstablishConnectionObject.State=CryptZip.ManageConnection.EstablishConnection.EstablishConnectionState.ExchangingSecretKey;
+			User.SetConnectionState(Packet.PacketHeader.SourceAddress,CryptZip.ManageConnection.EstablishConnection.EstablishConnectionState.SecretKeyACKArrived);
+			User.EstablishConnectionObject.State=CryptZip.ManageConnection.EstablishConnection.EstablishConnectionState.SecretKeyACKArrived;
 		}
 
 
@@ -1187,7 +1185,7 @@ namespace Chat2
 					ARTFile ArtFile=new ARTFile(FileToSend.FileName,FileToSend.FileData);
 					byte[] FileStream=CryptZip.Serialization.Serialize(ArtFile);
 
-					ARTProtocol PacketToSend=new ARTProtocol(CryptZip.ArtProtocol.FileSeg,false,0,User.UserIPAddress,(string)FileDialog.AddressList.SelectedItem,FileStream);
+					ARTProtocol PacketToSend=new ARTProtocol(CryptZip.ArtProtocol.FileSegment,false,0,User.UserIPAddress,(string)FileDialog.AddressList.SelectedItem,FileStream);
 					((ARTIPv4Packet)PacketToSend).EncryptAndCompressData(User.GetTerminalSecretKey((string)FileDialog.AddressList.SelectedItem));
 					if(PacketToSend.PacketNetData.Length<65456)
 						((IPv4Packet)PacketToSend).Send();
