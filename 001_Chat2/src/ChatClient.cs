@@ -108,6 +108,8 @@ namespace Chat2
 				Sniff.ARTFileSegReceived+= new ARTFileSegCallback(GotFile);
 				Sniff.ARTEndConnectionReceived+= new ARTEndConnectionCallback(GotEndConnection);
 				Sniff.IPv4PacketReceived+= new IPv4PacketCallback(GotIPv4Packet);
+				Sniff.ARTSecretKeyUpdateReceived+= new ARTSecretKeyUpdateCallback(GotSecretKeyUpdate);
+				Sniff.ARTSecretKeyUpdateACKReceived+= new ARTSecretKeyUpdateACKCallback(GotSecretKeyUpdateACK);
 		
 				// +++++++++++++++ Start Sniffing +++++++++++++++++++++++++++++++++++++
 
@@ -635,16 +637,16 @@ namespace Chat2
 						DestIPAddress=EstablishConnection.IPAddress.Text;
 
 						//++++++++++++++++++++++++++++++++++++++++++++++++++++++++++++++++++
-						// Generate A UserDefinedSecretKey Of 128 Bytes
-						// And Get It As A String
+						// Generate A UserDefinedSecretKey Of 64 Bytes
+						// And Get It As A Base64 String Of 88 Bytes, Which RSA Can Carry
 						//++++++++++++++++++++++++++++++++++++++++++++++++++++++++++++++++++
 						string UserDefinedSecretKey;
 						if(User.GenerateSecretKey==true)
 						{
-							byte[] SecretKey=new byte[128]; //128 Bytes
+							byte[] SecretKey=new byte[64]; //64 Bytes
 							RNGCryptoServiceProvider RandomNumber=new RNGCryptoServiceProvider(User.UserSecretKey);
 							RandomNumber.GetNonZeroBytes(SecretKey);
-							UserDefinedSecretKey=Encoding.UTF8.GetString(SecretKey);
+							UserDefinedSecretKey=Convert.ToBase64String(SecretKey);
 						}
 						else
 						{
@@ -820,6 +822,8 @@ namespace Chat2
 		//--------------------------------------------------------------------------//
 		private void GotSecretKey(ARTProtocol Packet)
 		{
+			if(User.ReceiveConnectionObject==null || User.ReceiveConnectionObject.DestIPAddress!=Packet.PacketHeader.SourceAddress)
+				return;
 			User.ReceiveConnectionObject.EncryptedSecretKey=new byte[Packet.PacketNetData.Length];
 			System.Array.Copy(Packet.PacketNetData,0,User.ReceiveConnectionObject.EncryptedSecretKey,0,Packet.PacketNetData.Length);
 			User.ReceiveConnectionObject.State=CryptZip.ManageConnection.ReceiveConnection.ReceiveConnectionState.SecretKeyArrived;
@@ -880,9 +884,11 @@ namespace Chat2
 		//-----------------------------------------------------------------//
 		private void GotPubKeyACK(ARTProtocol Packet)
 		{
+			if(User.EstablishConnectionObject==null || User.EstablishConnectionObject.DestIPAddress!=Packet.PacketHeader.SourceAddress)
+				return;
 			User.SetConnectionState(Packet.PacketHeader.SourceAddress,CryptZip.ManageConnection.EstablishConnection.EstablishConnectionState.PubKeyArrived);
-			User.EstablishConnectionObject.State=CryptZip.ManageConnection.EstablishConnection.EstablishConnectionState.PubKeyArrived;
 			User.EstablishConnectionObject.PubKeyXMLString=Encoding.UTF8.GetString(Packet.PacketNetData);
+			User.EstablishConnectionObject.State=CryptZip.ManageConnection.EstablishConnection.EstablishConnectionState.PubKeyArrived;
 		}
 
 		//-----------------------------------------------------------------//
@@ -890,10 +896,35 @@ namespace Chat2
 		//-----------------------------------------------------------------//
 		private void GotSecretKeyACK(ARTProtocol Packet)
 		{
+			if(User.EstablishConnectionObject==null || User.EstablishConnectionObject.DestIPAddress!=Packet.PacketHeader.SourceAddress)
+				return;
 			User.SetConnectionState(Packet.PacketHeader.SourceAddress,CryptZip.ManageConnection.EstablishConnection.EstablishConnectionState.SecretKeyACKArrived);
 			User.EstablishConnectionObject.State=CryptZip.ManageConnection.EstablishConnection.EstablishConnectionState.SecretKeyACKArrived;
 		}
 
+
+		//-----------------------------------------------------------------//
+		// 		*Event Handler - Got A New SecretKey From A Terminal *     //
+		//-----------------------------------------------------------------//
+		private void GotSecretKeyUpdate(ARTProtocol Packet)
+		{
+			if(User.Contains(Packet.PacketHeader.SourceAddress))
+			{
+				User.SetTerminalSecretKey(Packet.PacketHeader.SourceAddress,Encoding.UTF8.GetString(Packet.PacketNetData));
+				ARTProtocol PacketToSend=new ARTProtocol(CryptZip.ArtProtocol.SecretKeyUpdateACK,false,0,User.UserIPAddress,Packet.PacketHeader.SourceAddress,Encoding.UTF8.GetBytes("Thanks"));
+				((IPv4Packet)PacketToSend).Send();
+			}
+		}
+
+		//-----------------------------------------------------------------//
+		// 		*Event Handler - Got A SecretKeyUpdate ACK Packet *        //
+		//-----------------------------------------------------------------//
+		private void GotSecretKeyUpdateACK(ARTProtocol Packet)
+		{
+			UpdateSecretKey Update=(UpdateSecretKey)User.SecretKeyUpdates[Packet.PacketHeader.SourceAddress];
+			if(Update!=null)
+				Update.UpdateSecretKeyState="Response";
+		}
 
 		//-----------------------------------------------------------------//
 		// 		*Event Handler - Connection Established *                  //
@@ -921,6 +952,7 @@ namespace Chat2
 			    User.ConnectionList.Remove(ConnectionIPAddress);
 				User.EstablishConnectionObject=null;
 				EstablishConnection(ConnectionIPAddress);
+				return;
 			}
 
 			// Remove And Abort Operation
@@ -1278,7 +1310,7 @@ namespace Chat2
 					}
 		
 					// if thread was aborted earlier
-					if(User.UpdaterThread.ThreadState!=System.Threading.ThreadState.Unstarted)
+					if(User.UpdaterThread.ThreadState==System.Threading.ThreadState.Unstarted)
 					{
 						User.UpdaterThread.Start();
 					}

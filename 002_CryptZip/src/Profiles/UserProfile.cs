@@ -37,6 +37,11 @@ namespace CryptZip.Profiles
 		public ReceiveConnection ReceiveConnectionObject;
 
 		public Thread UpdaterThread;
+
+		///
+		///Secret key updates waiting for their acknowledgement, by destination IP address.
+		///
+		public Hashtable SecretKeyUpdates = new Hashtable();
 		#endregion
 
 		#region Public Members
@@ -59,7 +64,8 @@ namespace CryptZip.Profiles
 			_UpdateSecretKey = false;
 
 			//create objects you might need later
-			UpdaterThread = new Thread(new ThreadStart(UpdateSecretKeys));
+			UpdaterThread = new Thread(new ThreadStart(UpdateSecretKeysPeriodically));
+			UpdaterThread.IsBackground = true;
 		}
 
 		///
@@ -324,20 +330,46 @@ namespace CryptZip.Profiles
 				
 				//now for each of the element in the hashtable
 				//update the secret key
-				IDictionaryEnumerator UpdateSecretKeyEnum = ConnectionList.GetEnumerator();
+				//go through a copy, since terminals may come and go meanwhile
+				IDictionaryEnumerator UpdateSecretKeyEnum = ((Hashtable)ConnectionList.Clone()).GetEnumerator();
 
 				while(UpdateSecretKeyEnum.MoveNext())
 				{
-					if(GetTerminalProfile(UpdateSecretKeyEnum.Key.ToString()).ConnectionState == EstablishConnection.EstablishConnectionState.ConnectionEstablished.ToString())
+					if(((TerminalProfile)UpdateSecretKeyEnum.Value).ConnectionState == EstablishConnection.EstablishConnectionState.ConnectionEstablished.ToString())
 					{
 						// lock the hastable to prevent anyone from instantiaiting these objects now
-						lock(ConnectionList[UpdateSecretKeyEnum.Key])
+						lock(UpdateSecretKeyEnum.Value)
 						{
-							object objUpdateSecretKey = new CryptZip.ManageConnection.UpdateSecretKey(GetTerminalProfile(((string)UpdateSecretKeyEnum.Key)).DestIPAddress, 
+							string DestIPAddress = (string)UpdateSecretKeyEnum.Key;
+							CryptZip.ManageConnection.UpdateSecretKey objUpdateSecretKey = new CryptZip.ManageConnection.UpdateSecretKey(DestIPAddress, 
 								UserIPAddress, RandNum, 60);
+
+							//send the new key and wait for the terminal to acknowledge it
+							SecretKeyUpdates[DestIPAddress] = objUpdateSecretKey;
+							objUpdateSecretKey.StartUpdatingSecretKey();
+							SecretKeyUpdates.Remove(DestIPAddress);
+
+							//the terminal uses the new key once it has answered
+							if(objUpdateSecretKey.UpdateSecretKeyState == "Response")
+								SetTerminalSecretKey(DestIPAddress, RandNum);
 						}
 					}
 				}
+			}
+		}
+
+		///
+		///Updates all the secret keys every UpdateFrequency minutes
+		///while UpdateSecretKey is on.
+		///
+		public void UpdateSecretKeysPeriodically()
+		{
+			while(true)
+			{
+				Thread.Sleep(UpdateFrequency * 60000);
+
+				if(UpdateSecretKey)
+					UpdateSecretKeys();
 			}
 		}
 
