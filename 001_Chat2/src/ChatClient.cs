@@ -1023,8 +1023,14 @@ namespace Chat2
 		//------------------------------------------------------//
 		// Event Handler - CallBack Exit From File Menu 
 		//------------------------------------------------------//
+		private bool Exiting=false;
 		private void On_Exit(object sender, System.EventArgs e)
 		{
+			// Application.Exit closes this form, whose Closing calls On_Exit again
+			if(Exiting)
+				return;
+			Exiting=true;
+
 			//++++++++++++++++++ TELL OTHERS THAT WE QUIT ++++++++++++++++++++++++++++
 			// Before leaving tell others that we have quit
 			//+++++++++++++++++++++++++++++++++++++++++++++++++++++++++++++++++++++
