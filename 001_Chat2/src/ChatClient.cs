@@ -1318,6 +1318,7 @@ namespace Chat2
 					// if thread was aborted earlier
 					if(User.UpdaterThread.ThreadState==System.Threading.ThreadState.Unstarted)
 					{
+						User.UpdaterThread.IsBackground=true;
 						User.UpdaterThread.Start();
 					}
 				}

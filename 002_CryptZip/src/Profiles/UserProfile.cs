@@ -65,7 +65,6 @@ namespace CryptZip.Profiles
 
 			//create objects you might need later
 			UpdaterThread = new Thread(new ThreadStart(UpdateSecretKeysPeriodically));
-			UpdaterThread.IsBackground = true;
 		}
 
 		///

@@ -1,0 +1,226 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+using Chat2;
+using CryptZip;
+using CryptZip.ManageConnection;
+using Crownwood.Magic.Menus;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// One ChatClient at 127.0.0.61 on a UI thread of its own, and its peer at 127.0.0.62 made
+    /// of the library's own classes. Dialogs are answered as a user would.
+    /// </summary>
+    public class ChatFixture
+    {
+        public const string Client = "127.0.0.61", PeerAddress = "127.0.0.62", Stranger = "127.0.0.63";
+        public ChatClient Window;
+        public ReceiveConnection Receive;
+        public string PeerKey, ExchangedKey;
+        public List<ARTProtocol> PeerGot = new List<ARTProtocol>();
+        bool Connected;
+
+        public ChatFixture()
+        {
+            CryptZip.Sniffing.Sniffer Peer = Wait.StartSniffer(PeerAddress);
+            Peer.ARTProtocolPacketReceived += delegate (ARTProtocol P) { lock (PeerGot) PeerGot.Add(P); };
+            Peer.ARTPubKeyReqReceived += delegate (ARTProtocol P)
+            {
+                Receive = new ReceiveConnection(PeerAddress, P.PacketHeader.SourceAddress, 5);
+                Receive.ConnectionCompleted += delegate { PeerKey = Receive.DestSecretKey; };
+                new Thread(new ThreadStart(Receive.StartRecievingConnection)).Start();
+            };
+            Peer.ARTSecretKeyReceived += delegate (ARTProtocol P)
+            {
+                Receive.EncryptedSecretKey = P.PacketNetData;
+                Receive.State = ReceiveConnection.ReceiveConnectionState.SecretKeyArrived;
+            };
+            Peer.ARTSecretKeyUpdateReceived += delegate (ARTProtocol P)
+            {
+                PeerKey = Encoding.UTF8.GetString(P.PacketNetData);
+                new ARTProtocol(ArtProtocol.SecretKeyUpdateACK, false, 0, PeerAddress, Client, Encoding.UTF8.GetBytes("Thanks")).Send();
+            };
+
+            UserInformation.UserName = "tester";
+            UserInformation.Password = "password";
+            UserInformation.UserIPAddress = Client;
+            Thread UI = new Thread(delegate ()
+            {
+                Window = new ChatClient();
+                Application.Run(Window);
+            });
+            UI.IsBackground = true;
+            UI.SetApartmentState(ApartmentState.STA);
+            UI.Start();
+            Assert.True(Wait.For(() => Window != null && Window.Controls.OfType<MenuControl>().Single().Items.Count == 5));
+        }
+
+        public void Click(string Menu, string Command)
+        {
+            MenuControl Bar = Window.Controls.OfType<MenuControl>().Single();
+            ToolStripMenuItem Top = Bar.Items.OfType<ToolStripMenuItem>().Single(Item => Item.Text == Menu);
+            ToolStripItem Item2 = Top.DropDownItems.OfType<ToolStripMenuItem>().Single(Item => Item.Text.Trim() == Command);
+            Window.BeginInvoke((MethodInvoker)delegate { Item2.PerformClick(); });
+        }
+
+        /// <summary>
+        /// Finds the open dialog of type T, fills it and closes it with OK (or Cancel).
+        /// </summary>
+        public T Answer<T>(Action<T> Fill = null, bool Ok = true) where T : Form
+        {
+            T Dialog = null;
+            Assert.True(Wait.For(() =>
+            {
+                try { Dialog = Application.OpenForms.OfType<T>().FirstOrDefault(Form => Form.Visible); }
+                catch (InvalidOperationException) { }
+                return Dialog != null;
+            }), "no " + typeof(T).Name + " opened");
+            Dialog.Invoke((MethodInvoker)delegate
+            {
+                if (Fill != null)
+                    Fill(Dialog);
+                (Ok ? Dialog.AcceptButton : Dialog.CancelButton).PerformClick();
+            });
+            return Dialog;
+        }
+
+        public T Find<T>(string Name) where T : Control
+        {
+            return (T)Window.Controls.Find(Name, true).Single();
+        }
+
+        public void Connect()
+        {
+            if (Connected)
+                return;
+            Click("Connections", "Establish Connection");
+            Answer<EstablishConnectionForm>(Form => Form.IPAddress.Text = PeerAddress);
+            Assert.Contains("Connection Established", Answer<ARTMessageBox>().WarningText.Text);
+            Assert.True(Wait.For(() => ChatClient.User.GetConnectionState(PeerAddress) == "ConnectionEstablished" && PeerKey != null));
+            ExchangedKey = ChatClient.User.GetTerminalSecretKey(PeerAddress);
+            Connected = true;
+        }
+
+        public void SendFrom(string Source, ArtProtocol Kind, byte[] Data, string Key)
+        {
+            ARTProtocol Packet = new ARTProtocol(Kind, false, 0, Source, Client, Data);
+            if (Key != null)
+                Packet.EncryptAndCompressData(Key);
+            Packet.Send();
+        }
+
+        public ARTProtocol PeerReceived(ArtProtocol Kind)
+        {
+            ARTProtocol Found = null;
+            Assert.True(Wait.For(() => { lock (PeerGot) Found = PeerGot.LastOrDefault(P => P.ARTPacketProtocol == Kind); return Found != null; }));
+            lock (PeerGot) PeerGot.Clear();
+            return Found;
+        }
+    }
+
+    public class ChatJobsTests : IClassFixture<ChatFixture>
+    {
+        ChatFixture Chat;
+
+        public ChatJobsTests(ChatFixture Chat)
+        {
+            this.Chat = Chat;
+        }
+
+        [Fact]
+        public void EstablishingAConnectionWithTheGeneratedKeyCompletes()
+        {
+            Chat.Connect();
+            Assert.Equal(88, Chat.ExchangedKey.Length);
+            Assert.Equal(Chat.ExchangedKey, Chat.Receive.DestSecretKey);
+        }
+
+        [Fact]
+        public void MessagesArriveInTheDialogAndReachThePeer()
+        {
+            Chat.Connect();
+            Chat.SendFrom(ChatFixture.PeerAddress, ArtProtocol.Message, Encoding.UTF8.GetBytes("<peer> hello client"), Chat.PeerKey);
+            RichTextBox Dialog = Chat.Find<RichTextBox>("Dialog_RichText");
+            Assert.True(Wait.For(() => Dialog.Text.Contains("<127.0.0.62><peer> hello client")));
+            Assert.Contains("{Encrypted}", Chat.Find<RichTextBox>("Encrypted_Dialog_RichText").Text);
+
+            Chat.Window.BeginInvoke((MethodInvoker)delegate
+            {
+                Chat.Find<RichTextBox>("Message_RichText").Text = "<tester> hello peer";
+                Chat.Find<Button>("Send_Button").PerformClick();
+            });
+            ARTProtocol Sent = Chat.PeerReceived(ArtProtocol.Message);
+            Sent.DecryptAndDecompressData(Chat.PeerKey);
+            Assert.Equal("<tester> hello peer", Encoding.UTF8.GetString(Sent.PacketNetData));
+        }
+
+        [Fact]
+        public void AFileFromThePeerReachesTheViewer()
+        {
+            Chat.Connect();
+            byte[] Content = Encoding.UTF8.GetBytes("line one\nline two");
+            Chat.SendFrom(ChatFixture.PeerAddress, ArtProtocol.FileSegment, Serialization.Serialize(new ARTFile("note.txt", Content)), Chat.PeerKey);
+            FileViewerForm Viewer = Chat.Answer<FileViewerForm>();
+            Assert.Equal("File Name : note.txt", Viewer.FileName_Label.Text);
+            Assert.Equal("File Size : 17 Bytes", Viewer.FileSize_Label.Text);
+            Assert.Contains("line two", Viewer.FileRichText.Text);
+            Assert.Equal(Content, Viewer.FileObject.FileData);
+        }
+
+        [Fact]
+        public void SecretKeyUpdatesChangeTheKeyUsedNextBothWays()
+        {
+            Chat.Connect();
+            Chat.SendFrom(ChatFixture.PeerAddress, ArtProtocol.SecretKeyUpdate, Encoding.UTF8.GetBytes("the peer's new key"), null);
+            Chat.PeerReceived(ArtProtocol.SecretKeyUpdateACK);
+            Assert.Equal("the peer's new key", ChatClient.User.GetTerminalSecretKey(ChatFixture.PeerAddress));
+
+            ChatClient.User.UpdateSecretKeys();
+            string Key = ChatClient.User.GetTerminalSecretKey(ChatFixture.PeerAddress);
+            Assert.NotEqual("the peer's new key", Key);
+            Assert.Equal(Chat.PeerKey, Key);
+
+            Chat.SendFrom(ChatFixture.PeerAddress, ArtProtocol.Message, Encoding.UTF8.GetBytes("after the update"), Key);
+            Assert.True(Wait.For(() => Chat.Find<RichTextBox>("Dialog_RichText").Text.Contains("after the update")));
+        }
+
+        [Fact]
+        public void PacketsFromAnAddressThatIsNotConnectedAreIgnored()
+        {
+            Chat.Connect();
+            Chat.SendFrom(ChatFixture.Stranger, ArtProtocol.PublicKeyACK, Encoding.UTF8.GetBytes("<RSAKeyValue/>"), "x");
+            Chat.SendFrom(ChatFixture.Stranger, ArtProtocol.SecretKey, new byte[] { 1 }, "x");
+            Chat.SendFrom(ChatFixture.Stranger, ArtProtocol.SecretKeyUpdate, Encoding.UTF8.GetBytes("stolen"), "x");
+            Chat.SendFrom(ChatFixture.Stranger, ArtProtocol.Message, Encoding.UTF8.GetBytes("from a stranger"), "x");
+            Chat.SendFrom(ChatFixture.PeerAddress, ArtProtocol.Message, Encoding.UTF8.GetBytes("still listening"), Chat.PeerKey);
+
+            RichTextBox Dialog = Chat.Find<RichTextBox>("Dialog_RichText");
+            Assert.True(Wait.For(() => Dialog.Text.Contains("still listening")));
+            Assert.DoesNotContain("stranger", Dialog.Text);
+            Assert.NotEqual("stolen", ChatClient.User.GetTerminalSecretKey(ChatFixture.PeerAddress));
+            Assert.Null(ChatClient.User.GetTerminalProfile(ChatFixture.Stranger));
+        }
+
+        [Fact]
+        public void OptionsAreTakenAndStartTheSecretKeyUpdater()
+        {
+            Chat.Click("File", "Options");
+            Chat.Answer<Options>(Form =>
+            {
+                Assert.Equal("password", Form.UserSecretKey.Text);
+                Form.UserName.Text = "renamed";
+                Form.SecondsToWaitFor.SelectedItem = "20 Seconds";
+                Form.UpdateSecretKey_CB.Checked = true;
+            });
+            Assert.True(Wait.For(() => ChatClient.User.UserName == "renamed"));
+            Assert.Equal(20, ChatClient.User.SecondsToWaitFor);
+            Assert.True(Wait.For(() => ChatClient.User.UpdaterThread.IsAlive));
+            Assert.True(ChatClient.User.GenerateSecretKey);
+        }
+    }
+}
