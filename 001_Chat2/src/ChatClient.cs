@@ -1420,7 +1420,8 @@ namespace Chat2
 
 		private void Help_MenuComman_Click(object sender, System.EventArgs e)
 		{
-			Process.Start("ChatClient.pdf");
+			// Mono's shell execute does not open a document, so the desktop's opener does
+			Process.Start("xdg-open","ChatClient.pdf");
 		}
 
 		private void tabControl1_SelectionChanged(object sender, System.EventArgs e)
