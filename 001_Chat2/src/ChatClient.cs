@@ -1043,7 +1043,7 @@ namespace Chat2
 			}
 
 			if(DosSniff!=null)
-				DosSniff.Close();
+				On_CloseDosSniffer(sender,e);
 
 			Application.Exit();
 		}
@@ -1404,7 +1404,7 @@ namespace Chat2
 		}
 		private void On_CloseDosSniffer(object sender, System.EventArgs e)
 		{
-			if(DosSniff!=null)
+			if(DosSniff!=null && !DosSniff.HasExited)
 				DosSniff.Kill();
 		}
 
