@@ -1315,7 +1315,7 @@ namespace Chat2
 						}
 					}
 		
-					// if thread was aborted earlier
+					// start the updater the first time it is asked for
 					if(User.UpdaterThread.ThreadState==System.Threading.ThreadState.Unstarted)
 					{
 						User.UpdaterThread.IsBackground=true;
