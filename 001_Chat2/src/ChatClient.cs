@@ -1045,6 +1045,8 @@ namespace Chat2
 			if(DosSniff!=null)
 				On_CloseDosSniffer(sender,e);
 
+			// The icon leaves the tray first, else a tray can keep the program running
+			MyNotifyIcon.Visible=false;
 			Application.Exit();
 		}
 
