@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using Chat2;
 using CryptZip;
 using CryptZip.ManageConnection;
+using CryptZip.Profiles;
 using Crownwood.Magic.Menus;
 using Xunit;
 
@@ -23,7 +24,6 @@ namespace Tests
         public ReceiveConnection Receive;
         public string PeerKey, ExchangedKey;
         public List<ARTProtocol> PeerGot = new List<ARTProtocol>();
-        bool Connected;
 
         public ChatFixture()
         {
@@ -96,14 +96,13 @@ namespace Tests
 
         public void Connect()
         {
-            if (Connected)
+            if (ChatClient.User.GetConnectionState(PeerAddress) == "ConnectionEstablished")
                 return;
             Click("Connections", "Establish Connection");
             Answer<EstablishConnectionForm>(Form => Form.IPAddress.Text = PeerAddress);
             Assert.Contains("Connection Established", Answer<ARTMessageBox>().WarningText.Text);
             Assert.True(Wait.For(() => ChatClient.User.GetConnectionState(PeerAddress) == "ConnectionEstablished" && PeerKey != null));
             ExchangedKey = ChatClient.User.GetTerminalSecretKey(PeerAddress);
-            Connected = true;
         }
 
         public void SendFrom(string Source, ArtProtocol Kind, byte[] Data, string Key)
@@ -157,6 +156,113 @@ namespace Tests
             ARTProtocol Sent = Chat.PeerReceived(ArtProtocol.Message);
             Sent.DecryptAndDecompressData(Chat.PeerKey);
             Assert.Equal("<tester> hello peer", Encoding.UTF8.GetString(Sent.PacketNetData));
+        }
+
+        [Fact]
+        public void APrivateMessageReachesThePeerMarkedPrivate()
+        {
+            Chat.Connect();
+            Chat.Click("Private", "Private Message");
+            Chat.Answer<PrivateMessageForm>(Form =>
+            {
+                Form.AddressList.SelectedItem = ChatFixture.PeerAddress;
+                Form.PrivateMesTextBox.Text = "just for you";
+            });
+            ARTProtocol Sent = Chat.PeerReceived(ArtProtocol.Message);
+            Sent.DecryptAndDecompressData(Chat.PeerKey);
+            Assert.Equal("<" + ChatClient.User.UserName + ">{Private}just for you", Encoding.UTF8.GetString(Sent.PacketNetData));
+        }
+
+        [Fact]
+        public void EndingAConnectionTellsThePeerAndAnEndFromThePeerIsShown()
+        {
+            Chat.Connect();
+            Chat.Click("Connections", "End Connection");
+            Chat.Answer<EndConnectionForm>(Form => Form.AddressList.SelectedItem = ChatFixture.PeerAddress);
+            Chat.PeerReceived(ArtProtocol.EndConnection);
+            Assert.True(Wait.For(() => !ChatClient.User.Contains(ChatFixture.PeerAddress)));
+
+            Chat.Connect();
+            Chat.SendFrom(ChatFixture.PeerAddress, ArtProtocol.EndConnection, new byte[1], Chat.PeerKey);
+            Assert.Contains("Choose to end connection", Chat.Answer<ARTMessageBox>().WarningText.Text);
+            Assert.False(ChatClient.User.Contains(ChatFixture.PeerAddress));
+            Chat.Answer<Warning>(Ok: false);
+        }
+
+        [Fact]
+        public void ConnectedTerminalsAreListedWithTheirState()
+        {
+            Chat.Connect();
+            Chat.Click("Connections", "Show Connected Terminals");
+            ListViewItem Row = Chat.Answer<TerminalList>().TerminalListView.Items.Cast<ListViewItem>().Single();
+            Assert.Equal(ChatFixture.PeerAddress, Row.Text);
+            Assert.Equal("ConnectionEstablished", Row.SubItems[1].Text);
+        }
+
+        [Fact]
+        public void TheSnifferListsPacketsOnceStartedAndClearsWhenStopped()
+        {
+            ListView List = Chat.Find<ListView>("SnifferListView");
+            Crownwood.Magic.Controls.TabControl Tabs = Chat.Find<Crownwood.Magic.Controls.TabControl>("tabControl1");
+            Chat.Window.Invoke((MethodInvoker)delegate { Tabs.SelectedIndex = 2; });
+            Chat.SendFrom(ChatFixture.Stranger, ArtProtocol.Message, new byte[1], null);
+            Assert.False(Wait.For(() => List.Items.Count > 0, 1));
+            Chat.Click("Sniffer", "Start Sniffer");
+            Assert.True(Wait.For(() => List.Visible));
+            Chat.SendFrom(ChatFixture.Stranger, ArtProtocol.Message, new byte[1], null);
+            Assert.True(Wait.For(() => List.Items.Count == 1));
+            Assert.Equal(new[] { ChatFixture.Stranger, ChatFixture.Client, "255" }, List.Items[0].SubItems.Cast<ListViewItem.ListViewSubItem>().Take(3).Select(Sub => Sub.Text));
+
+            Chat.Click("Sniffer", "Stop Sniffer");
+            Assert.True(Wait.For(() => !List.Visible && List.Items.Count == 0));
+            Chat.Window.Invoke((MethodInvoker)delegate { Tabs.SelectedIndex = 0; });
+        }
+
+        [Fact]
+        public void TheCommandLineSnifferRunsAtTheUsersAddressUntilClosed()
+        {
+            Chat.Click("Sniffer", "Command Line Sniffer");
+            Assert.True(Wait.For(() => Chat.Window.DosSniff != null));
+            bool Ran = !Chat.Window.DosSniff.WaitForExit(1000);
+            Chat.Click("Sniffer", "Close Command Line Sniffer");
+            Assert.True(Chat.Window.DosSniff.WaitForExit(5000));
+            Assert.True(Ran);
+            Assert.Equal(ChatFixture.Client, Chat.Window.DosSniff.StartInfo.Arguments);
+        }
+
+        [Fact]
+        public void ExitTellsTheConnectedTerminalsAndEndsOnlyItsOwnWindow()
+        {
+            ARTProtocol Bye = null;
+            Wait.StartSniffer("127.0.0.65").ARTEndConnectionReceived += delegate (ARTProtocol P) { Bye = P; };
+            AppDomain Own = AppDomain.CreateDomain("Exit", null, AppDomain.CurrentDomain.SetupInformation);
+            Own.DoCallBack(ExitAClientOfItsOwn);
+            Assert.True(Wait.For(() => Bye != null && Own.GetData("Ended") != null));
+            Assert.Equal("127.0.0.64", Bye.PacketHeader.SourceAddress);
+            Bye.DecryptAndDecompressData("password");
+            Assert.Equal("Bye", Encoding.UTF8.GetString(Bye.PacketNetData));
+            Assert.False(Chat.Window.IsDisposed);
+        }
+
+        /// <summary>
+        /// Runs in a domain of its own, so that Application.Exit ends no window of the other tests.
+        /// </summary>
+        static void ExitAClientOfItsOwn()
+        {
+            UserInformation.UserName = "leaver";
+            UserInformation.Password = "password";
+            UserInformation.UserIPAddress = "127.0.0.64";
+            Thread UI = new Thread(delegate ()
+            {
+                ChatClient Window = new ChatClient();
+                ChatClient.User.AddTerminalProfile(new TerminalProfile("ConnectionEstablished", "127.0.0.65"));
+                Window.Shown += delegate { ((ToolStripMenuItem)Window.Controls.OfType<MenuControl>().Single().Items[0]).DropDownItems.OfType<ToolStripMenuItem>().Single(Item => Item.Text == "Exit").PerformClick(); };
+                Application.Run(Window);
+                AppDomain.CurrentDomain.SetData("Ended", true);
+            });
+            UI.IsBackground = true;
+            UI.SetApartmentState(ApartmentState.STA);
+            UI.Start();
         }
 
         [Fact]
