@@ -748,6 +748,12 @@ namespace Chat2
 		//-----------------------------------------------------------------------//
 		private void GotFile(ARTProtocol Packet)
 		{
+			// The sniffer's thread hands the packet to the window's own thread, which alone may draw
+			if(InvokeRequired)
+			{
+				Invoke(new ARTFileSegCallback(GotFile),new object[]{Packet});
+				return;
+			}
 			try
 			{
 				if(User.Contains((Packet.PacketHeader.SourceAddress)))
@@ -790,6 +796,12 @@ namespace Chat2
 		private void GotMessage(ARTProtocol Packet)
 		{
 			string DestinationSecretKey;
+			// The sniffer's thread hands the packet to the window's own thread, which alone may draw
+			if(InvokeRequired)
+			{
+				Invoke(new ARTMessageCallback(GotMessage),new object[]{Packet});
+				return;
+			}
 
 			try
 			{
