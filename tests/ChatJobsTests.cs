@@ -17,13 +17,14 @@ namespace Tests
     /// One ChatClient at 127.0.0.61 on a UI thread of its own, and its peer at 127.0.0.62 made
     /// of the library's own classes. Dialogs are answered as a user would.
     /// </summary>
-    public class ChatFixture
+    public class ChatFixture : IDisposable
     {
         public const string Client = "127.0.0.61", PeerAddress = "127.0.0.62", Stranger = "127.0.0.63";
         public ChatClient Window;
         public ReceiveConnection Receive;
         public string PeerKey, ExchangedKey;
         public List<ARTProtocol> PeerGot = new List<ARTProtocol>();
+        Thread UI;
 
         public ChatFixture()
         {
@@ -49,7 +50,7 @@ namespace Tests
             UserInformation.UserName = "tester";
             UserInformation.Password = "password";
             UserInformation.UserIPAddress = Client;
-            Thread UI = new Thread(delegate ()
+            UI = new Thread(delegate ()
             {
                 Window = new ChatClient();
                 Application.Run(Window);
@@ -58,6 +59,15 @@ namespace Tests
             UI.SetApartmentState(ApartmentState.STA);
             UI.Start();
             Assert.True(Wait.For(() => Window != null && Window.Controls.OfType<MenuControl>().Single().Items.Count == 5));
+        }
+
+        /// <summary>
+        /// Closes the window as a user would, so that its UI thread ends before the runner does.
+        /// </summary>
+        public void Dispose()
+        {
+            Window.Invoke((MethodInvoker)delegate { Window.Close(); });
+            Assert.True(UI.Join(10000));
         }
 
         public void Click(string Menu, string Command)

@@ -18,9 +18,9 @@ namespace Tests
     {
         public static bool For(Func<bool> Condition, int Seconds = 10)
         {
-            DateTime End = DateTime.Now.AddSeconds(Seconds);
-            while (!Condition() && DateTime.Now < End)
-                Thread.Sleep(20);
+            // A test reads controls that ChatClient's threads write: a read that meets a write throws, and is tried again
+            for (DateTime End = DateTime.Now.AddSeconds(Seconds); DateTime.Now < End; Thread.Sleep(20))
+                try { if (Condition()) return true; } catch (Exception) { }
             return Condition();
         }
 
