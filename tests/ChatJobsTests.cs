@@ -43,7 +43,7 @@ namespace Tests
             };
             Peer.ARTSecretKeyUpdateReceived += delegate (ARTProtocol P)
             {
-                PeerKey = Encoding.UTF8.GetString(P.PacketNetData);
+                PeerKey = Encoding.UTF8.GetString(EncryptAndCompress.DecryptAndDecompressBytes(P.PacketNetData, PeerKey));
                 new ARTProtocol(ArtProtocol.SecretKeyUpdateACK, false, 0, PeerAddress, Client, Encoding.UTF8.GetBytes("Thanks")).Send();
             };
 
@@ -292,13 +292,16 @@ namespace Tests
         public void SecretKeyUpdatesChangeTheKeyUsedNextBothWays()
         {
             Chat.Connect();
-            Chat.SendFrom(ChatFixture.PeerAddress, ArtProtocol.SecretKeyUpdate, Encoding.UTF8.GetBytes("the peer's new key"), null);
+            Chat.SendFrom(ChatFixture.PeerAddress, ArtProtocol.SecretKeyUpdate, Encoding.UTF8.GetBytes("not under the key"), null);
+            Chat.SendFrom(ChatFixture.PeerAddress, ArtProtocol.SecretKeyUpdate, Encoding.UTF8.GetBytes("the peer's new key"), Chat.PeerKey);
             Chat.PeerReceived(ArtProtocol.SecretKeyUpdateACK);
             Assert.Equal("the peer's new key", ChatClient.User.GetTerminalSecretKey(ChatFixture.PeerAddress));
+            Chat.PeerKey = "the peer's new key";
 
             ChatClient.User.UpdateSecretKeys();
             string Key = ChatClient.User.GetTerminalSecretKey(ChatFixture.PeerAddress);
-            Assert.NotEqual("the peer's new key", Key);
+            Assert.DoesNotContain(Key, Encoding.UTF8.GetString(Chat.PeerReceived(ArtProtocol.SecretKeyUpdate).PacketNetData));
+            Assert.Equal(128, Convert.FromBase64String(Key).Length);
             Assert.Equal(Chat.PeerKey, Key);
 
             Chat.SendFrom(ChatFixture.PeerAddress, ArtProtocol.Message, Encoding.UTF8.GetBytes("after the update"), Key);

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Threading;
 using CryptZip;
@@ -99,6 +100,14 @@ namespace Tests
             Lonely.ErrorOccured += delegate (string Address) { Failed = Address; };
             Lonely.StartEstablishingConnection();
             Assert.Equal("127.0.0.23", Failed);
+
+            // A key that does not decrypt is reported, not thrown
+            ReceiveConnection Corrupted = new ReceiveConnection(Answerer, "127.0.0.24", 1);
+            Corrupted.EncryptedSecretKey = new byte[200];
+            Corrupted.State = ReceiveConnection.ReceiveConnectionState.SecretKeyArrived;
+            Corrupted.ErrorOccured += delegate (string Address) { Failed = Address; };
+            Corrupted.StartRecievingConnection();
+            Assert.Equal("127.0.0.24", Failed);
         }
 
         [Fact]
@@ -159,9 +168,39 @@ namespace Tests
             Parsed.MoreFragments = false;
             Assert.Equal(0xFFFF, OnesComplementSum(Parsed.RawHeader));
             IPv4Header Again = new IPv4Header(Parsed.RawHeader);
+            Assert.Equal(Again.CheckSum, Parsed.CheckSum);
             Assert.Equal("127.0.0.9", Again.DestAddress);
             Assert.False(Again.MoreFragments);
             Assert.Equal(100, Again.FragmentOffset);
+        }
+
+        class FragmentSniffer : CryptZip.Sniffing.Sniffer
+        {
+            public void Receive(IPv4Packet Fragment)
+            {
+                PacketReceived(Fragment.TotalPacketBytes, Fragment.TotalPacketBytes.Length);
+            }
+        }
+
+        [Fact]
+        public void FragmentsMakeOnePacketOnceAllHaveArrivedEvenWithACopy()
+        {
+            byte[] Whole = new ARTProtocol(ArtProtocol.Message, false, 0, "127.0.0.1", "127.0.0.2", Encoding.UTF8.GetBytes("sixteen bytes... and the rest")).PacketData;
+            IPv4Packet First = new IPv4Packet(true, 0, "127.0.0.1", "127.0.0.2", Whole.Take(16).ToArray());
+            IPv4Packet Last = new IPv4Packet(false, 2, "127.0.0.1", "127.0.0.2", Whole.Skip(16).ToArray());
+            First.PacketHeader.Identification = Last.PacketHeader.Identification = 7;
+            FragmentSniffer Sniff = new FragmentSniffer();
+            int Packets = 0;
+            ARTProtocol Message = null;
+            Sniff.IPv4PacketReceived += delegate (IPv4Packet P) { Packets++; };
+            Sniff.ARTMessageReceived += delegate (ARTProtocol P) { Message = P; };
+
+            Sniff.Receive(First);
+            Sniff.Receive(First);
+            Assert.Equal(0, Packets);
+            Sniff.Receive(Last);
+            Assert.Equal(1, Packets);
+            Assert.Equal("sixteen bytes... and the rest", Encoding.UTF8.GetString(Message.PacketNetData));
         }
 
         [Fact]
@@ -202,9 +241,11 @@ namespace Tests
             byte[] Bytes = new byte[5000];
             new Random(1).NextBytes(Bytes);
             System.IO.File.WriteAllBytes(From, Bytes);
+            FileStream HeldForReading = System.IO.File.Open(From, FileMode.Open, FileAccess.Read, FileShare.Read);
             FileRead Reader = new FileRead(From);
             Reader.ReadFile();
             Reader.CloseStream();
+            HeldForReading.Close();
             FileWrite Writer = new FileWrite(To, Reader.FileData);
             Writer.WriteFile();
             Writer.CloseStream();
@@ -226,6 +267,10 @@ namespace Tests
             Assert.Equal("theirs", User.GetTerminalSecretKey("127.0.0.2"));
             Assert.Null(User.GetConnectionState("127.0.0.3"));
             Assert.Null(User.GetTerminalSecretKey("127.0.0.3"));
+
+            UserProfile Detected = new UserProfile("me", "key", 5);
+            Assert.True(Detected.GenerateSecretKey);
+            Assert.NotNull(Detected.UpdaterThread);
         }
 
         [Fact]

@@ -922,6 +922,15 @@ namespace Chat2
 		{
 			if(User.Contains(Packet.PacketHeader.SourceAddress))
 			{
+				// The new key comes encrypted with the key in use, and one that does not open with it is not taken
+				try
+				{
+					((ARTIPv4Packet)Packet).DecryptAndDecompressData(User.GetTerminalSecretKey(Packet.PacketHeader.SourceAddress));
+				}
+				catch(Exception)
+				{
+					return;
+				}
 				User.SetTerminalSecretKey(Packet.PacketHeader.SourceAddress,Encoding.UTF8.GetString(Packet.PacketNetData));
 				ARTProtocol PacketToSend=new ARTProtocol(CryptZip.ArtProtocol.SecretKeyUpdateACK,false,0,User.UserIPAddress,Packet.PacketHeader.SourceAddress,Encoding.UTF8.GetBytes("Thanks"));
 				((IPv4Packet)PacketToSend).Send();

@@ -7,8 +7,9 @@ namespace CryptZip
 {
     public class ArtRijndaelManaged
     {
-        static byte[] _Key = new byte[16];
-        static byte[] _IV = new byte[16];
+        // Each thread computes its own key and vector, so that threads encrypting at once keep their passwords apart
+        [ThreadStatic] static byte[] _Key;
+        [ThreadStatic] static byte[] _IV;
         
         private ArtRijndaelManaged() { }
         
@@ -96,6 +97,8 @@ namespace CryptZip
         /// <returns></returns>
         private static bool ComputeParameters(string Password)
         {
+            _Key = new byte[16];
+            _IV = new byte[16];
             try
             {
                 // Calculate the HASH for the password

@@ -10,7 +10,7 @@ namespace CryptZip
 
         public static byte[] EncryptAndCompressBytes(byte[] Data, string Password, CompressLevel Level, string ZipEntry)
         {
-            byte[] Compressed = ZipData.CompressData(Data, CompressLevel.BestCompression, "ARTProtocol");
+            byte[] Compressed = ZipData.CompressData(Data, Level, ZipEntry);
             return ArtRijndaelManaged.EncryptBytes(Compressed, Password);
         }
 

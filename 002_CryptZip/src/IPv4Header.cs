@@ -715,7 +715,8 @@ namespace CryptZip
             p_RawHeader[10] = _temp[0];
             p_RawHeader[11] = _temp[1];
 
-            return _value;
+            // as the header holds it, most significant byte first
+            return Combine2Bytes(_temp);
         }
 
         /// <summary>

@@ -31,7 +31,7 @@ namespace CryptZip.FileTransfer
         /// </summary>
         public FileRead(string FilePath)
         {
-            _FileStream = new FileStream(FilePath, FileMode.Open);
+            _FileStream = new FileStream(FilePath, FileMode.Open, FileAccess.Read);
             _FileData = new byte[_FileStream.Length];
             _FileName = Path.GetFileName(FilePath);
             _FileExtension = Path.GetExtension(FilePath);

@@ -145,6 +145,7 @@ namespace CryptZip.ManageConnection
             
             // Encrypt with pub key, PKCS#1 v1.5 padding
             byte[] _EncryptedKey = _RSA.Encrypt(System.Text.Encoding.UTF8.GetBytes(SecretKey), false);
+            _RSA.Clear();
             
             // Encrypted Packet
             ARTProtocol _EncryptedPacket = new ARTProtocol(ArtProtocol.SecretKey, false, 0,

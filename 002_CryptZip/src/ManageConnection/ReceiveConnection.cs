@@ -125,7 +125,17 @@ namespace CryptZip.ManageConnection
 			}
 			
 			//transform the received key into a string
-			DestSecretKey = Encoding.UTF8.GetString(RSAObject.Decrypt(EncryptedSecretKey, false));
+			try
+			{
+				DestSecretKey = Encoding.UTF8.GetString(RSAObject.Decrypt(EncryptedSecretKey, false));
+			}
+			catch(CryptographicException)
+			{
+				//a key that does not decrypt is an error too
+				if(ErrorOccured != null)
+					ErrorOccured(DestIPAddress);
+				return;
+			}
 
 			//raise the event that a SecretKey has been received
 			if(this.SecretKeyReceived != null)

@@ -13,6 +13,7 @@ namespace CryptZip.ManageConnection
 		private string _DestIPAddress;
 		private string _SourceIPAddress;
 		private string _NewSecretKey;
+		private string _SecretKey;
 		private int _TimeToWait;
 
 		///
@@ -26,13 +27,14 @@ namespace CryptZip.ManageConnection
 		public string UpdateSecretKeyState = "NoResponse";
 		
 		///
-		///Constructor for a Secret Key Update.
+		///Constructor for a Secret Key Update, sent encrypted with the secret key in use.
 		///
-		public UpdateSecretKey(string DestIPAddress, string SourceIPAddress, string NewSecretKey, int TimeToWait)
+		public UpdateSecretKey(string DestIPAddress, string SourceIPAddress, string NewSecretKey, string SecretKey, int TimeToWait)
 		{
 			_DestIPAddress = DestIPAddress;
 			_SourceIPAddress = SourceIPAddress;
 			_NewSecretKey = NewSecretKey;
+			_SecretKey = SecretKey;
 			_TimeToWait = TimeToWait;
 		}
 		
@@ -44,6 +46,7 @@ namespace CryptZip.ManageConnection
 			byte[] Message = Encoding.UTF8.GetBytes(_NewSecretKey);
 
 			ARTProtocol UpdateSecretKey = new ARTProtocol(ArtProtocol.SecretKeyUpdate, false, 0, _SourceIPAddress, _DestIPAddress, Message);
+			UpdateSecretKey.EncryptAndCompressData(_SecretKey);
 
 			//Send that bitch!
 			UpdateSecretKey.Send();

@@ -78,6 +78,8 @@ namespace CryptZip.Profiles
 			_UserName = UserName;
 			_UserSecretKey = UserSecretKey;
 			_SecondsToWaitFor = SecondsToWaitFor;
+			_GenerateSecertKey = true;
+			UpdaterThread = new Thread(new ThreadStart(UpdateSecretKeysPeriodically));
 
 			//get stuff needed to fill in the IPAddress
 			IPHostEntry HostInfo = Dns.GetHostByName(Dns.GetHostName());
@@ -325,7 +327,7 @@ namespace CryptZip.Profiles
 				RandNumGen.GetNonZeroBytes(NumArr);
 
 				//convert the bytes into a string
-				string RandNum = Encoding.UTF8.GetString(NumArr);
+				string RandNum = Convert.ToBase64String(NumArr);
 				
 				//now for each of the element in the hashtable
 				//update the secret key
@@ -341,7 +343,7 @@ namespace CryptZip.Profiles
 						{
 							string DestIPAddress = (string)UpdateSecretKeyEnum.Key;
 							CryptZip.ManageConnection.UpdateSecretKey objUpdateSecretKey = new CryptZip.ManageConnection.UpdateSecretKey(DestIPAddress, 
-								UserIPAddress, RandNum, 60);
+								UserIPAddress, RandNum, GetTerminalSecretKey(DestIPAddress), 60);
 
 							//send the new key and wait for the terminal to acknowledge it
 							SecretKeyUpdates[DestIPAddress] = objUpdateSecretKey;

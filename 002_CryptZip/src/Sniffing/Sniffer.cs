@@ -280,10 +280,10 @@ namespace CryptZip.Sniffing
 					{
 						if((int)FragHashEnum.Key == PacketReceived.PacketHeader.Identification)
 						{
-							//place it in the sorted list
+							//place it in the sorted list, in place of a copy of it
 							//this has been found!
-							((SortedList)FragHashEnum.Value).Add(
-								PacketReceived.PacketHeader.FragmentOffset, PacketReceived);
+							((SortedList)FragHashEnum.Value)[
+								PacketReceived.PacketHeader.FragmentOffset] = PacketReceived;
 						}
 					}
 				}
@@ -411,10 +411,10 @@ namespace CryptZip.Sniffing
 
 			while(FragmentEnum.MoveNext())
 			{
-				if(IsCompleted((SortedList)FragmentEnum.Value) && this.IPv4PacketReceived != null)
+				if(IsCompleted((SortedList)FragmentEnum.Value))
 				{
-					//fire the event for the completed fragment
-					IPv4PacketReceived(GetCompletePacket((SortedList)FragmentEnum.Value));
+					//fire the events for the completed packet
+					PacketSwitcher(GetCompletePacket((SortedList)FragmentEnum.Value));
 					
 					//now remove the fragment
 					ReceivedFragments.Remove(FragmentEnum.Key);
@@ -427,11 +427,11 @@ namespace CryptZip.Sniffing
 		///
 		private bool IsCompleted(SortedList FragmentsList)
 		{
-			//get the first fragment
-			IPv4Packet FirstFragment = (IPv4Packet)FragmentsList.GetByIndex(0);
+			//get the last fragment
+			IPv4Packet LastFragment = (IPv4Packet)FragmentsList.GetByIndex(FragmentsList.Count - 1);
 
-			//the length of the initial packet
-			int LenToCheck = FirstFragment.PacketHeader.TotalLength;
+			//the length of the whole packet, known once its last fragment has arrived
+			int LenToCheck = LastFragment.PacketHeader.MoreFragments ? -1 : 20 + LastFragment.PacketHeader.FragmentOffset * 8 + LastFragment.PacketData.Length;
 
 			//the ipv4 header length
 			int IPv4HeaderLen = 20;
@@ -461,8 +461,9 @@ namespace CryptZip.Sniffing
 			//initial packet
 			IPv4Packet InitialPacket = new IPv4Packet(((IPv4Packet)FragmentsList.GetByIndex(0)).PacketHeader, new byte[((IPv4Packet)FragmentsList.GetByIndex(0)).PacketData.Length]);
 
-			//create the new packet data
-			byte[] NewData = new byte[InitialPacket.PacketData.Length];
+			//create the new packet data, as long as all the fragments together
+			IPv4Packet LastFragment = (IPv4Packet)FragmentsList.GetByIndex(FragmentsList.Count - 1);
+			byte[] NewData = new byte[LastFragment.PacketHeader.FragmentOffset * 8 + LastFragment.PacketData.Length];
 
 			//place data into the packet data
 			//get through all the fragments
