@@ -196,7 +196,13 @@ namespace Tests
             Chat.SendFrom(ChatFixture.PeerAddress, ArtProtocol.EndConnection, new byte[1], Chat.PeerKey);
             Assert.Contains("Choose to end connection", Chat.Answer<ARTMessageBox>().WarningText.Text);
             Assert.False(ChatClient.User.Contains(ChatFixture.PeerAddress));
-            Chat.Answer<Warning>(Ok: false);
+
+            // Retrying connects to the peer again
+            Chat.Answer<Warning>();
+            Assert.Equal(ChatFixture.PeerAddress, Chat.Answer<EstablishConnectionForm>().IPAddress.Text);
+            Assert.Contains("Connection Established", Chat.Answer<ARTMessageBox>().WarningText.Text);
+            Assert.True(Wait.For(() => ChatClient.User.GetConnectionState(ChatFixture.PeerAddress) == "ConnectionEstablished" && Chat.PeerKey == ChatClient.User.GetTerminalSecretKey(ChatFixture.PeerAddress)));
+            Chat.ExchangedKey = Chat.PeerKey;
         }
 
         [Fact]
@@ -249,7 +255,7 @@ namespace Tests
             Own.DoCallBack(ExitAClientOfItsOwn);
             Assert.True(Wait.For(() => Bye != null && Own.GetData("Ended") != null));
             Assert.Equal("127.0.0.64", Bye.PacketHeader.SourceAddress);
-            Bye.DecryptAndDecompressData("password");
+            Bye.DecryptAndDecompressData("their key");
             Assert.Equal("Bye", Encoding.UTF8.GetString(Bye.PacketNetData));
             Assert.False(Chat.Window.IsDisposed);
         }
@@ -266,6 +272,7 @@ namespace Tests
             {
                 ChatClient Window = new ChatClient();
                 ChatClient.User.AddTerminalProfile(new TerminalProfile("ConnectionEstablished", "127.0.0.65"));
+                ChatClient.User.SetTerminalSecretKey("127.0.0.65", "their key");
                 Window.Shown += delegate { ((ToolStripMenuItem)Window.Controls.OfType<MenuControl>().Single().Items[0]).DropDownItems.OfType<ToolStripMenuItem>().Single(Item => Item.Text == "Exit").PerformClick(); };
                 Application.Run(Window);
                 AppDomain.CurrentDomain.SetData("Ended", true);

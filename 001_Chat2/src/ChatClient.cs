@@ -1059,7 +1059,7 @@ namespace Chat2
 			foreach(DictionaryEntry MyEntry in User.ConnectionList)
 			{
 				Packet=new ARTProtocol(CryptZip.ArtProtocol.EndConnection,false,0,User.UserIPAddress,(string)MyEntry.Key,Encoding.UTF8.GetBytes("Bye"));
-				((ARTIPv4Packet)Packet).EncryptAndCompressData(User.UserSecretKey);
+				((ARTIPv4Packet)Packet).EncryptAndCompressData(User.GetTerminalSecretKey((string)MyEntry.Key));
 				((IPv4Packet)Packet).Send();
 			}
 
@@ -1393,6 +1393,12 @@ namespace Chat2
 		//-----------------------------------------------------------------------------//
 		private void GotIPv4Packet(IPv4Packet Packet)
 		{
+			// The sniffer's thread hands the packet to the window's own thread, which alone may draw
+			if(InvokeRequired)
+			{
+				Invoke(new IPv4PacketCallback(GotIPv4Packet),new object[]{Packet});
+				return;
+			}
 			if(SnifferListView.Visible==true)
 			{				
 				ListViewItem ListItem=new ListViewItem();

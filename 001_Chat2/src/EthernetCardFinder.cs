@@ -54,8 +54,10 @@ namespace Chat2 {
 						String cardName = (String)networkCardKey.GetValue("Description");
 						String serviceName = (String)networkCardKey.GetValue("ServiceName");
 						NetworkCards.Add(new EthernetCard(cardName, serviceName));
+						networkCardKey.Close();
 					} catch (Exception ex1) { return ilist; }
 				} // loop through card keys
+				networkCardsRegKey.Close();
 			} catch (Exception ex2) { return ilist; }
 
 			if (HKLM != null) {
@@ -83,6 +85,8 @@ namespace Chat2 {
 
 						// Get IP Address, by default use static IP
 						String ipAddress = GetIPAddress(paramsRegKey);
+						paramsRegKey.Close();
+						serviceRegKey.Close();
 						if (ipAddress != null) {
 							EN.Address = IPAddress.Parse(ipAddress);
 							ilist.Add(EN);
@@ -91,6 +95,7 @@ namespace Chat2 {
 					} catch (Exception ex4) { }
 
 				} // loop network cards
+				if (interfacesRegKey != null) interfacesRegKey.Close();
 			} // if HKLM is not null
 
 			return ilist;
@@ -99,7 +104,7 @@ namespace Chat2 {
 		private String GetIPAddress(RegistryKey ip_key) {
 			String IP = null;
 			// First, try the IPAddress value
-			foreach (String T in (String[])ip_key.GetValue("IPAddress")) {
+			foreach (String T in (String[])ip_key.GetValue("IPAddress", new String[0])) {
 				if (T != "0.0.0.0") {
 					IP = T;
 					break;
