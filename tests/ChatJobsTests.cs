@@ -226,7 +226,7 @@ namespace Tests
             Chat.Click("Sniffer", "Start Sniffer");
             Assert.True(Wait.For(() => List.Visible));
             Chat.SendFrom(ChatFixture.Stranger, ArtProtocol.Message, new byte[1], null);
-            Assert.True(Wait.For(() => List.Items.Count == 1));
+            Assert.True(Wait.For(() => List.Items.Count == 1 && List.Items[0].SubItems.Count == 5));
             Assert.Equal(new[] { ChatFixture.Stranger, ChatFixture.Client, "255" }, List.Items[0].SubItems.Cast<ListViewItem.ListViewSubItem>().Take(3).Select(Sub => Sub.Text));
 
             Chat.Click("Sniffer", "Stop Sniffer");
