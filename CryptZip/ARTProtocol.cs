@@ -50,8 +50,7 @@ namespace CryptZip
         {
             get
             {
-                byte[] _Data = PacketData;
-                return (ArtProtocol)_Data[0];
+                return (ArtProtocol)Data[0];
             }
         }
 
@@ -62,12 +61,8 @@ namespace CryptZip
         {
             get
             {
-                byte[] _Data = new byte[Data.Length];
-                // make a copy from the data packet
-                Array.Copy(Data, 0, _Data, 0, _Data.Length);
-
-                byte[] _NetData = new byte[_Data.Length - 1];
-                Array.Copy(_Data, 1, _NetData, 0, _NetData.Length);
+                byte[] _NetData = new byte[Data.Length - 1];
+                Array.Copy(Data, 1, _NetData, 0, _NetData.Length);
 
                 return _NetData;
             }

@@ -29,15 +29,15 @@ namespace CryptZip
             MemoryStream _EncryptedStream = new MemoryStream();
 
             byte[] buffer = new byte[128];
-            int bytesRed = 0;
+            int bytesRead = 0;
             do
             {
-                bytesRed = _EncryptStream.Read(buffer, 0, buffer.Length);
-                if (bytesRed > 0)
+                bytesRead = _EncryptStream.Read(buffer, 0, buffer.Length);
+                if (bytesRead > 0)
                 {
-                    _EncryptedStream.Write(buffer, 0, bytesRed);
+                    _EncryptedStream.Write(buffer, 0, bytesRead);
                 }
-            } while (bytesRed > 0);
+            } while (bytesRead > 0);
 
             if (_EncryptedStream.Length == 0)
             {
@@ -69,15 +69,15 @@ namespace CryptZip
 
             // Size of the buffer should not be that big, since Decryption is slow
             byte[] buffer = new byte[128];
-            int bytesRed = 0;
+            int bytesRead = 0;
             do
             {
-                bytesRed = _DecryptStream.Read(buffer, 0, buffer.Length);
-                if (bytesRed > 0)
+                bytesRead = _DecryptStream.Read(buffer, 0, buffer.Length);
+                if (bytesRead > 0)
                 {
-                    _DecryptedStream.Write(buffer, 0, bytesRed);
+                    _DecryptedStream.Write(buffer, 0, bytesRead);
                 }
-            } while (bytesRed > 0);
+            } while (bytesRead > 0);
 
             // Data is empty
             if (_DecryptedStream.Length == 0)

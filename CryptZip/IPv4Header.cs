@@ -85,12 +85,8 @@ namespace CryptZip
             {
                 FragmentOffset |= 0x2000;   // Mask with 0010 0000  0000 000
             }
-            else
-            {
-                FragmentOffset = FragmentOffset;
-            }
             byte TTL = 0xFF;                                 // Time to live = 255 hops
-            byte UDPProtocol = 0xFF;                        // Protocol number 255
+            byte ProtocolNumber = 0xFF;                        // Protocol number 255
 
             // Initial checksum is zero
 
@@ -113,7 +109,7 @@ namespace CryptZip
             buffer[7] = t_Buffer[0];
 
             buffer[8] = TTL;
-            buffer[9] = UDPProtocol;
+            buffer[9] = ProtocolNumber;
 
             t_Buffer = BitConverter.GetBytes(SourceAddress);
 
@@ -147,25 +143,25 @@ namespace CryptZip
         /// </summary>
         private void ParseHeader()
         {
-            p_Version = (int)p_RawHeader[0] >> 4;                           // first 4 bits are version
-            p_HeaderLength = (int)p_RawHeader[0] & 0x0F;                    // Header length is the following 4 bits
-            p_TypeOfService = (int)p_RawHeader[1];                          //t he TOS is the whole second byte
-            ushort _TotalLength = p_RawHeader[2];
+            p_Version = p_RawHeader[0] >> 4;                           // first 4 bits are version
+            p_HeaderLength = p_RawHeader[0] & 0x0F;                    // Header length is the following 4 bits
+            p_TypeOfService = p_RawHeader[1];                          //t he TOS is the whole second byte
+            ushort _Word = p_RawHeader[2];
 
-            _TotalLength <<= 0x08;
-            _TotalLength &= 0xFF00;
-            _TotalLength = (ushort)(_TotalLength | p_RawHeader[3]);
-            p_TotalLength = _TotalLength;                                    // Total length is the third and fourth bytes
+            _Word <<= 0x08;
+            _Word &= 0xFF00;
+            _Word = (ushort)(_Word | p_RawHeader[3]);
+            p_TotalLength = _Word;                                    // Total length is the third and fourth bytes
 
-            _TotalLength = p_RawHeader[4];
-            _TotalLength &= 0xFF;
-            _TotalLength <<= 0x08;
-            _TotalLength &= 0xFF00;
-            _TotalLength = (ushort)(_TotalLength | p_RawHeader[5]);
-            p_Identification = _TotalLength;                                // The next word is the identification
+            _Word = p_RawHeader[4];
+            _Word &= 0xFF;
+            _Word <<= 0x08;
+            _Word &= 0xFF00;
+            _Word = (ushort)(_Word | p_RawHeader[5]);
+            p_Identification = _Word;                                // The next word is the identification
 
             //Bolean expression for DoNotFragment
-            byte _BoolFragment = (byte)(p_RawHeader[6]);
+            byte _BoolFragment = p_RawHeader[6];
             // will show DontFragment flag in the 0100 0000 position in the 2 bytes
             byte _BoolDontFrag = (byte)(_BoolFragment & 0x40);
             if (_BoolDontFrag == 0x00)
@@ -188,25 +184,25 @@ namespace CryptZip
                 p_MoreFragments = true;
             }
             // The first 3 bits are flags and the offset is 13 bits
-            _TotalLength = p_RawHeader[6];
-            _TotalLength &= 0xFF;
-            _TotalLength <<= 0x08;
-            _TotalLength &= 0xFF00;
-            _TotalLength = (ushort)(_TotalLength | p_RawHeader[7]);
+            _Word = p_RawHeader[6];
+            _Word &= 0xFF;
+            _Word <<= 0x08;
+            _Word &= 0xFF00;
+            _Word = (ushort)(_Word | p_RawHeader[7]);
 
             // 1110 0000 0000 0000 will be let free because they indicate fragment flags
-            _TotalLength &= 0x1FFF;                                         // 0001 1111 1111 1111
-            p_FragmentOffset = _TotalLength;
+            _Word &= 0x1FFF;                                         // 0001 1111 1111 1111
+            p_FragmentOffset = _Word;
 
             p_TTL = p_RawHeader[8];
             p_Protocol = p_RawHeader[9];
 
-            _TotalLength = p_RawHeader[10];
-            _TotalLength &= 0xFF;
-            _TotalLength <<= 0x08;
-            _TotalLength &= 0xFF00;
-            _TotalLength = (ushort)(_TotalLength | p_RawHeader[11]);
-            p_CheckSum = _TotalLength;
+            _Word = p_RawHeader[10];
+            _Word &= 0xFF;
+            _Word <<= 0x08;
+            _Word &= 0xFF00;
+            _Word = (ushort)(_Word | p_RawHeader[11]);
+            p_CheckSum = _Word;
 
             byte[] t_Buffer = new byte[4];
             // Get Source IP address from the byte array
@@ -225,9 +221,9 @@ namespace CryptZip
         /// <returns></returns>
         private ushort Combine2Bytes(byte[] Bytes)
         {
-            ushort _Temp = (ushort)Bytes[0];
+            ushort _Temp = Bytes[0];
             _Temp <<= 8;
-            ushort _Result = (ushort)Bytes[1];
+            ushort _Result = Bytes[1];
             return (ushort)(_Result | _Temp);
         }
 
@@ -272,13 +268,13 @@ namespace CryptZip
         /// <returns></returns>
         public static uint Combine4Bytes(byte[] Bytes)
         {
-            uint Result = (uint)Bytes[0];
+            uint Result = Bytes[0];
             Result <<= 8;
-            Result |= (uint)Bytes[1];
+            Result |= Bytes[1];
             Result <<= 8;
-            Result |= (uint)Bytes[2];
+            Result |= Bytes[2];
             Result <<= 8;
-            Result |= (uint)Bytes[3];
+            Result |= Bytes[3];
 
             return Result;
         }
@@ -294,7 +290,7 @@ namespace CryptZip
             int _Sum = 0;
             for (int i = 0; i < Data.Length; i += 2)
             {
-                _Sum += Convert.ToInt32(BitConverter.ToUInt16(Data, i));
+                _Sum += BitConverter.ToUInt16(Data, i);
             }
             _Sum = (_Sum >> 16) + (_Sum & 0xFFFF);
             _Sum += (_Sum >> 16);
@@ -330,7 +326,7 @@ namespace CryptZip
         private uint IPAddressParser(string Address)
         {
             // Split to read individual bytes
-            char[] delim = { '.', '.', '.', '.' };
+            char[] delim = { '.' };
             string[] bytes = Address.Split(delim, 4);
 
             // Parse the strings into integers

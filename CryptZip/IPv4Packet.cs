@@ -70,10 +70,8 @@ namespace CryptZip
             PacketHeader = new IPv4Header(_Header);
 
             //Copy the data in the RawBytes to the Data
-            byte[] _Data = new byte[RawBytes.Length - 20];
-            Array.Copy(RawBytes, 20, _Data, 0, _Data.Length);
-            Data = new byte[_Data.Length];
-            Array.Copy(_Data, 0, Data, 0, _Data.Length);
+            Data = new byte[RawBytes.Length - 20];
+            Array.Copy(RawBytes, 20, Data, 0, Data.Length);
         }
 
         /// <summary>

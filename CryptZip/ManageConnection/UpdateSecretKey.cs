@@ -45,11 +45,11 @@ namespace CryptZip.ManageConnection
 		{
 			byte[] Message = Encoding.UTF8.GetBytes(_NewSecretKey);
 
-			ARTProtocol UpdateSecretKey = new ARTProtocol(ArtProtocol.SecretKeyUpdate, false, 0, _SourceIPAddress, _DestIPAddress, Message);
-			UpdateSecretKey.EncryptAndCompressData(_SecretKey);
+			ARTProtocol UpdatePacket = new ARTProtocol(ArtProtocol.SecretKeyUpdate, false, 0, _SourceIPAddress, _DestIPAddress, Message);
+			UpdatePacket.EncryptAndCompressData(_SecretKey);
 
 			//Send that bitch!
-			UpdateSecretKey.Send();
+			UpdatePacket.Send();
 
 			//Create a timemanagement object
 			//then wait the correct amount of time to see a response!

@@ -24,7 +24,7 @@ namespace CryptZip.Profiles
 
 		private int _SecondsToWaitFor;
 
-		private bool _GenerateSecertKey;
+		private bool _GenerateSecretKey;
 
 		private bool _UpdateSecretKey;
 
@@ -60,7 +60,7 @@ namespace CryptZip.Profiles
 			_UserSecretKey = UserSecretKey;
 			_UserIPAddress = UserIPAddress;
 			_SecondsToWaitFor = SecondsToWaitFor;
-			_GenerateSecertKey = true;
+			_GenerateSecretKey = true;
 			_UpdateSecretKey = false;
 
 			//create objects you might need later
@@ -78,7 +78,7 @@ namespace CryptZip.Profiles
 			_UserName = UserName;
 			_UserSecretKey = UserSecretKey;
 			_SecondsToWaitFor = SecondsToWaitFor;
-			_GenerateSecertKey = true;
+			_GenerateSecretKey = true;
 			UpdaterThread = new Thread(new ThreadStart(UpdateSecretKeysPeriodically));
 
 			//get stuff needed to fill in the IPAddress
@@ -141,9 +141,9 @@ namespace CryptZip.Profiles
 		///
 		public bool GenerateSecretKey
 		{
-			get { return _GenerateSecertKey; }
+			get { return _GenerateSecretKey; }
 
-			set { _GenerateSecertKey = value; }
+			set { _GenerateSecretKey = value; }
 		}
 
 		///

@@ -200,9 +200,7 @@ namespace CryptZip.Sniffing
 				{
 					byte[] inarr = new byte[4] { 1, 0, 0, 0 };
 					byte[] outarr = new byte[4];
-					int inpar = unchecked((int)0x98000001);
-					
-					int res = RawSocket.IOControl(inpar, inarr, outarr);
+					RawSocket.IOControl(IOControlCode.ReceiveAll, inarr, outarr);
 
 					int val = outarr[0]+outarr[1]+outarr[2]+outarr[3];
 					
@@ -433,8 +431,8 @@ namespace CryptZip.Sniffing
 			//the length of the whole packet, known once its last fragment has arrived
 			int LenToCheck = LastFragment.PacketHeader.MoreFragments ? -1 : 20 + LastFragment.PacketHeader.FragmentOffset * 8 + LastFragment.PacketData.Length;
 
-			//the ipv4 header length
-			int IPv4HeaderLen = 20;
+			//the ipv4 header length, then each fragment's data added to it
+			int TotalLen = 20;
 
 			//time to trim
 			FragmentsList.TrimToSize();
@@ -446,11 +444,11 @@ namespace CryptZip.Sniffing
 				IPv4Packet CurrentFragment = (IPv4Packet)FragmentsList.GetByIndex(i);
 
 				//add to the count as you go along
-				IPv4HeaderLen += CurrentFragment.PacketData.Length;
+				TotalLen += CurrentFragment.PacketData.Length;
 			}
 
 			//after all this time we should get a result!
-			return (LenToCheck == IPv4HeaderLen) ? true : false;
+			return LenToCheck == TotalLen;
 		}
 
 		///

@@ -29,7 +29,7 @@ namespace CryptZip.Sniffing
     public delegate void ARTFileNameCallback(
         ARTProtocol ARTFileNamePacket);
     public delegate void ARTFileNameACKCallback(
-        ARTProtocol ARTFileNameACKCallback);
+        ARTProtocol ARTFileNameACKPacket);
     public delegate void ARTFileSegCallback(
         ARTProtocol ARTFileSegPacket);
     public delegate void ARTFileSegACKCallback(

@@ -40,7 +40,7 @@ namespace CryptZip.TimeManagement
 			get
 			{
 				//now check to see if we should be stopping
-				return (DateTime.Now.Ticks > _FinalTick) ? true : false;
+				return DateTime.Now.Ticks > _FinalTick;
 			}
 		}
 	}
