@@ -625,16 +625,16 @@ namespace Chat2
 				//++++++++++++++++++++++++++++++++++++++++++++++++++++++++++++++++++++++++++
 				if(User.EstablishConnectionObject==null)
 				{
-					EstablishConnectionForm EstablishConnection =new EstablishConnectionForm();
-					EstablishConnection.IPAddress.Text=DefaultIPAddress;
+					EstablishConnectionForm ConnectionForm=new EstablishConnectionForm();
+					ConnectionForm.IPAddress.Text=DefaultIPAddress;
 		
-					if(EstablishConnection.ShowDialog()==DialogResult.OK)
+					if(ConnectionForm.ShowDialog()==DialogResult.OK)
 					{
 						//+++++++++++++++++ Address To Connection +++++++++++++++++++++++++++
 						// The Destination IP ADress on With Which 
 						// We want to Establish A Connection
 						//+++++++++++++++++++++++++++++++++++++++++++++++++++++++++++++++++++
-						DestIPAddress=EstablishConnection.IPAddress.Text;
+						DestIPAddress=ConnectionForm.IPAddress.Text;
 
 						//++++++++++++++++++++++++++++++++++++++++++++++++++++++++++++++++++
 						// Generate A UserDefinedSecretKey Of 64 Bytes
@@ -765,7 +765,7 @@ namespace Chat2
 						byte[] SecureData=Packet.PacketNetData;
 
 						string DestinationSecretKey=User.GetTerminalSecretKey(Packet.PacketHeader.SourceAddress);
-						((ARTIPv4Packet)Packet).DecryptAndDecompressData(DestinationSecretKey);
+						Packet.DecryptAndDecompressData(DestinationSecretKey);
 						ARTFile ReceivedFile=(ARTFile)Serialization.DeSerialize(Packet.PacketNetData);
 
 						FileViewerForm FileViewer=new FileViewerForm();
@@ -814,7 +814,7 @@ namespace Chat2
 
 						//+++++++++++ Save Secure Data and Decrypt ++++++++++++++++++++++++
 						Encrypted_Dialog_RichText.AppendText("\n<" + Packet.PacketHeader.SourceAddress + ">{Encrypted}" + Encoding.UTF8.GetString(Packet.PacketNetData));
-						((ARTIPv4Packet)Packet).DecryptAndDecompressData(DestinationSecretKey);
+						Packet.DecryptAndDecompressData(DestinationSecretKey);
 						Dialog_RichText.Text=Dialog_RichText.Text + "\n<" + Packet.PacketHeader.SourceAddress + ">" + Encoding.UTF8.GetString(Packet.PacketNetData);
 						Encrypted_Dialog_RichText.AppendText("\n<" + Packet.PacketHeader.SourceAddress + ">" + Encoding.UTF8.GetString(Packet.PacketNetData));
 					}
@@ -885,8 +885,8 @@ namespace Chat2
 			else
 			{
 				ARTProtocol PacketToSend=new ARTProtocol(CryptZip.ArtProtocol.EndConnection,false,0,User.UserIPAddress,Packet.PacketHeader.SourceAddress,new byte[1]);
-				((ARTIPv4Packet)PacketToSend).EncryptAndCompressData(User.GetTerminalSecretKey(Packet.PacketHeader.SourceAddress));
-				((IPv4Packet)PacketToSend).Send();
+				PacketToSend.EncryptAndCompressData(User.GetTerminalSecretKey(Packet.PacketHeader.SourceAddress));
+				PacketToSend.Send();
 			}
 
 		}
@@ -925,7 +925,7 @@ namespace Chat2
 				// The new key comes encrypted with the key in use, and one that does not open with it is not taken
 				try
 				{
-					((ARTIPv4Packet)Packet).DecryptAndDecompressData(User.GetTerminalSecretKey(Packet.PacketHeader.SourceAddress));
+					Packet.DecryptAndDecompressData(User.GetTerminalSecretKey(Packet.PacketHeader.SourceAddress));
 				}
 				catch(Exception)
 				{
@@ -933,7 +933,7 @@ namespace Chat2
 				}
 				User.SetTerminalSecretKey(Packet.PacketHeader.SourceAddress,Encoding.UTF8.GetString(Packet.PacketNetData));
 				ARTProtocol PacketToSend=new ARTProtocol(CryptZip.ArtProtocol.SecretKeyUpdateACK,false,0,User.UserIPAddress,Packet.PacketHeader.SourceAddress,Encoding.UTF8.GetBytes("Thanks"));
-				((IPv4Packet)PacketToSend).Send();
+				PacketToSend.Send();
 			}
 		}
 
@@ -1020,8 +1020,8 @@ namespace Chat2
 				foreach(DictionaryEntry MyEntry in User.ConnectionList)
 				{
 					Packet=new ARTProtocol(CryptZip.ArtProtocol.Message,false,0,User.UserIPAddress,MyEntry.Key.ToString(),Encoding.UTF8.GetBytes(Message_RichText.Text));
-					((ARTIPv4Packet)Packet).EncryptAndCompressData(User.GetTerminalSecretKey((string)MyEntry.Key));
-					((IPv4Packet)Packet).Send();
+					Packet.EncryptAndCompressData(User.GetTerminalSecretKey((string)MyEntry.Key));
+					Packet.Send();
 				}
 
 				// Print On Secured Dialog 
@@ -1059,8 +1059,8 @@ namespace Chat2
 			foreach(DictionaryEntry MyEntry in User.ConnectionList)
 			{
 				Packet=new ARTProtocol(CryptZip.ArtProtocol.EndConnection,false,0,User.UserIPAddress,(string)MyEntry.Key,Encoding.UTF8.GetBytes("Bye"));
-				((ARTIPv4Packet)Packet).EncryptAndCompressData(User.GetTerminalSecretKey((string)MyEntry.Key));
-				((IPv4Packet)Packet).Send();
+				Packet.EncryptAndCompressData(User.GetTerminalSecretKey((string)MyEntry.Key));
+				Packet.Send();
 			}
 
 			if(DosSniff!=null)
@@ -1168,8 +1168,8 @@ namespace Chat2
 				{
 					string DestIPAddress=(string)End_Connection_Form.AddressList.SelectedItem;
 					ARTProtocol Packet=new ARTProtocol(CryptZip.ArtProtocol.EndConnection,false,0,User.UserIPAddress,DestIPAddress,new byte[1]);
-					((ARTIPv4Packet)Packet).EncryptAndCompressData(User.GetTerminalSecretKey(DestIPAddress));
-					((IPv4Packet)Packet).Send();
+					Packet.EncryptAndCompressData(User.GetTerminalSecretKey(DestIPAddress));
+					Packet.Send();
 
 					//++++++++++++++++++++++++++++++++++++++++++++++++++++++++++++++++
 					//Abort Threads That Were Waiting For Such messages...
@@ -1218,8 +1218,8 @@ namespace Chat2
 					DestinationIPAddress=(string)PrivateForm.AddressList.SelectedItem;
 					PrivateString="<" + User.UserName +  ">{Private}" + PrivateForm.PrivateMesTextBox.Text;
 					ARTProtocol PacketToSend=new ARTProtocol(CryptZip.ArtProtocol.Message,false,0,User.UserIPAddress,DestinationIPAddress,Encoding.UTF8.GetBytes(PrivateString));
-					((ARTIPv4Packet)PacketToSend).EncryptAndCompressData(User.GetTerminalSecretKey(DestinationIPAddress));
-					((IPv4Packet)PacketToSend).Send();
+					PacketToSend.EncryptAndCompressData(User.GetTerminalSecretKey(DestinationIPAddress));
+					PacketToSend.Send();
 				}
 			}
 			catch(Exception E)
@@ -1244,12 +1244,12 @@ namespace Chat2
 					FileRead FileToSend=new FileRead(FileDialog.FilePath.Text);
 					FileToSend.ReadFile();
 					ARTFile ArtFile=new ARTFile(FileToSend.FileName,FileToSend.FileData);
-					byte[] FileStream=CryptZip.Serialization.Serialize(ArtFile);
+					byte[] FileBytes=CryptZip.Serialization.Serialize(ArtFile);
 
-					ARTProtocol PacketToSend=new ARTProtocol(CryptZip.ArtProtocol.FileSegment,false,0,User.UserIPAddress,(string)FileDialog.AddressList.SelectedItem,FileStream);
-					((ARTIPv4Packet)PacketToSend).EncryptAndCompressData(User.GetTerminalSecretKey((string)FileDialog.AddressList.SelectedItem));
+					ARTProtocol PacketToSend=new ARTProtocol(CryptZip.ArtProtocol.FileSegment,false,0,User.UserIPAddress,(string)FileDialog.AddressList.SelectedItem,FileBytes);
+					PacketToSend.EncryptAndCompressData(User.GetTerminalSecretKey((string)FileDialog.AddressList.SelectedItem));
 					if(PacketToSend.PacketNetData.Length<65456)
-						((IPv4Packet)PacketToSend).Send();
+						PacketToSend.Send();
 					else
 					{
 						ARTMessageBox MessageBox=new ARTMessageBox();
@@ -1401,7 +1401,7 @@ namespace Chat2
 			}
 			if(SnifferListView.Visible==true)
 			{				
-				ListViewItem ListItem=new ListViewItem();
+				ListViewItem ListItem;
 				SnifferListView.BeginUpdate();
 				ListItem=SnifferListView.Items.Add(Packet.PacketHeader.SourceAddress);
 				ListItem.SubItems.Add(Packet.PacketHeader.DestAddress);
